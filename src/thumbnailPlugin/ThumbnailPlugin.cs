@@ -182,7 +182,8 @@ namespace Stw.Ssm.Sdk.Samples.ThumbnailPlugin
                                     MemoryStream ms = new MemoryStream();
                                     ms.Write(thumbnailImage, 0, Convert.ToInt32(thumbnailImage.Length));
                                     Image thumbnail = Image.FromStream(ms);
-                                    this.PictureBoxForThumbnail.Image = thumbnail;
+                                    this.PictureBoxForThumbnail.Image = new Bitmap(thumbnail);
+                                    thumbnail.Dispose();
                                     ms.Dispose();
                                 }));
                             }
