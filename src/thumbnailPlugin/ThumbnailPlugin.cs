@@ -180,7 +180,7 @@ namespace Stw.Ssm.Sdk.Samples.ThumbnailPlugin
                                 this.BeginInvoke(new Action(() => 
                                 {
                                     MemoryStream ms = new MemoryStream();
-                                    ms.Write(thumbnailImage, 0, Convert.ToInt32(thumbnailImage.Length));
+                                    ms.Write(thumbnailImage, 0, thumbnailImage.Length);
                                     Image thumbnail = Image.FromStream(ms);
                                     this.PictureBoxForThumbnail.Image = new Bitmap(thumbnail);
                                     thumbnail.Dispose();
